@@ -134,7 +134,7 @@ public class InApp : MonoBehaviour
 
         CheckCarPrice(selectedCarIndex);
         // Must run after CheckCarPrice. UnlockCar only switches Play on, so the locked state set
-        // by CheckCarPrice stands unless the car is owned. It matches GameObject names "1" to "9";
+        // by CheckCarPrice stands unless the car is owned. It matches GameObject names "0" to "9";
         // other names change nothing.
         UnlockCar(selectableVehicles[selectedCarIndex].gameObject.name);
 
@@ -229,6 +229,7 @@ public class InApp : MonoBehaviour
                 }
                 break;
 
+            case "0":
             case "2":
                 if (PlayerPrefs.GetInt(selectableVehicles[selectedCarIndex].gameObject.name) == 1)
                 {
