@@ -238,17 +238,6 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void LevelMangerKeepsItsFirstInstance()
-	{
-		Do("load LevelSelect");
-		var first = LevelManger.ins;
-		Do("load MainMenu", "load LevelSelect");
-		Assert.Same(first, LevelManger.ins);
-		Assert.Single(Host.Roots, g => g.name == "LevelManger");
-		Assert.Equal("1 3 5", Children("Row1"));
-	}
-
-	[Fact]
 	public void GameplayStartsTheSavedLevelWithTheSavedCar()
 	{
 		PlayerPrefs.SetInt("CurrentLevel", 2);
@@ -270,8 +259,15 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void OnlyTheFirstLevelAndLevelManagerCount()
+	public void SingletonsKeepTheirFirstInstance()
 	{
+		Do("load LevelSelect");
+		var levels = LevelManger.ins;
+		Do("load MainScene", "load LevelSelect");
+		Assert.Same(levels, LevelManger.ins);
+		Assert.Single(Host.Roots, g => g.name == "LevelManger");
+		Assert.Equal("1 3 5", Children("Row1"));
+
 		Do("load MainScene");
 		var manager = LevelManager.ins;
 		UnityEngine.Object.Instantiate(Get("LevelManager"));
