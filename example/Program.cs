@@ -212,6 +212,8 @@ public static class Program
 					foreach (var root in Host.Roots.Where(g => g.activeSelf))
 						Tree(root.transform, "  ");
 					break;
+				case null:
+					break;
 				default:
 					Console.WriteLine("Unknown command: " + line);
 					break;
