@@ -41,6 +41,6 @@ public class LevelManager : MonoBehaviour
 
     public void DisablePlayer(bool value)
     {
-        players[0].SetActive(value);
+        players[playerIndex].SetActive(value);
     }
 }

@@ -300,6 +300,7 @@ public class LevelManger : MonoBehaviour {
 			int level = PlayerPrefs.GetInt ("Complete");
 
 			Levels [level] = true;
+			currentLevel = Mathf.Max (currentLevel, level + 1);
 
 			Stars [level - 1] = star;
 			Save ();
@@ -324,6 +325,7 @@ public class LevelManger : MonoBehaviour {
 			print (currentLevel);
 			Levels [currentLevel] = true;
 			Stars [currentLevel - 1] = star;
+			currentLevel++;
 			Save ();
 
 

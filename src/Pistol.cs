@@ -13,7 +13,8 @@ public class Pistol : MonoBehaviour {
 	static bool on =false;
 
 	void Start () {
-		
+		// A new scene has no gun yet.
+		on = false;
 	}
 	
 	public void Instantiate()

@@ -278,6 +278,7 @@ namespace UnityEngine
 	public enum ScreenOrientation { Portrait, LandscapeLeft }
 	public static class Screen { public static ScreenOrientation orientation; }
 	public static class AudioListener { public static float volume = 1; }
+	public static class Mathf { public static int Max(int a, int b) => Math.Max(a, b); }
 
 	public class Animator : Behaviour
 	{

@@ -207,13 +207,17 @@ public class GameTests : IDisposable
 		levels.Completed(2);
 		Host.Frame();
 		Assert.Equal((true, 2), (levels.Levels[1], levels.Stars[0]));
+		// The kept instance goes on to the next level.
+		levels.Completed(1);
+		Host.Frame();
+		Assert.Equal((true, 1, 3), (levels.Levels[2], levels.Stars[1], levels.currentLevel));
 		Host.Reset();
 		Do("load LevelSelect");
-		Assert.Equal((true, 2, 2), (LevelManger.ins.Levels[1], LevelManger.ins.Stars[0], LevelManger.ins.currentLevel));
+		Assert.Equal((true, 2, 3), (LevelManger.ins.Levels[1], LevelManger.ins.Stars[0], LevelManger.ins.currentLevel));
 
 		PlayerPrefs.SetInt("Complete", 3);
 		LevelManger.ins.LevelCompleted(1);
-		Assert.Equal((true, 1), (LevelManger.ins.Levels[3], LevelManger.ins.Stars[2]));
+		Assert.Equal((true, 1, 4), (LevelManger.ins.Levels[3], LevelManger.ins.Stars[2], LevelManger.ins.currentLevel));
 
 		File.Delete(SaveFile);
 		LevelManger.ins.currentLevel = 6;
@@ -248,6 +252,8 @@ public class GameTests : IDisposable
 		Assert.True(car.activeInHierarchy);
 		Assert.Same(car, Get<RCC_Camera>("Camera").playerCar);
 		Assert.Same(car, Get<bl_MiniMap>("MiniMap").m_Target);
+		LevelManager.ins.DisablePlayer(false);
+		Assert.False(car.activeSelf);
 		var music = Get<AudioSource>("MusicManager");
 		Assert.Equal((true, "GameMusic"), (music.isPlaying, music.clip.name));
 		Assert.Equal(Get("CarSpawn").transform.position, car.transform.position);
