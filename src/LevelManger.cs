@@ -227,7 +227,7 @@ public class LevelManger : MonoBehaviour {
 			file = File.Open (Application.persistentDataPath + "/LevelData.dat", FileMode.Open);
 
 
-			data = ((LevelData)bf.Deserialize (file));
+			data = (LevelData)bf.Deserialize (file);
 
 			
 
